@@ -1,0 +1,38 @@
+using CoinRush.Data;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace CoinRush.Components
+{
+    /// <summary>
+    /// Debug button that cycles the camera target and shows the active target's name as its label.
+    /// </summary>
+    public class CameraToggle : MonoBehaviour
+    {
+		public RunManager Run => RunManager.Instance;
+		
+		#region Lifecycle Management
+
+		/// <summary>
+		/// Reads RunManager.Instance, so it must not be enabled before RunManager's Awake has run.
+		/// </summary>
+		public void OnEnable() {
+			base.GetComponentInChildren<Text>().text = this.Run.GetComponent<LevelCamaraManager>().GetActiveTarget().name;
+		}
+		
+		public void Awake () {
+			base.GetComponent<Button>().onClick.AddListener(this.HandleClick);
+		}
+
+		#endregion
+
+		#region Event Handling
+
+		private void HandleClick() {
+			this.Run.GetComponent<LevelCamaraManager>().ChangeCamera();
+			base.GetComponentInChildren<Text>().text = this.Run.GetComponent<LevelCamaraManager>().GetActiveTarget().name;
+		}
+
+		#endregion
+    }
+}

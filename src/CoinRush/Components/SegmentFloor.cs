@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace CoinRush.Components {
+	/// <summary>
+	/// Marker component, found by type on segment objects.
+	/// </summary>
+	public class SegmentFloor : MonoBehaviour {
+
+		public SegmentFloor () {}
+	}
+}

@@ -1,0 +1,52 @@
+using UnityEngine;
+
+namespace CoinRush.Components
+{
+    public class TransformReset : MonoBehaviour
+    {
+        public Vector3 Position;
+        public Vector3 Rotation;
+        public Vector3 Scale;
+
+        public CachingType Caching;
+
+        #region Methods
+
+        public void Reset()
+        {
+            Debug.LogFormat("TransformReset::Resetting::{0}", name);
+
+            // Position and rotation are restored in world space and scale in local space, matching
+            // what Awake caches.
+            transform.position = Position;
+            transform.eulerAngles = Rotation;
+            transform.localScale = Scale;
+        }
+
+        #endregion
+
+        #region Initialization
+
+        public void Awake()
+        {
+            // UseEditorValues keeps the inspector values. SaveOnAwake captures the transform as it
+            // stands at Awake.
+            if (Caching == CachingType.UseEditorValues)
+            {
+                return;
+            }
+
+            Position = transform.position;
+            Rotation = transform.eulerAngles;
+            Scale = transform.localScale;
+        }
+
+        #endregion
+
+        public enum CachingType
+        {
+            SaveOnAwake,
+            UseEditorValues
+        }
+    }
+}
