@@ -16,6 +16,11 @@ public class ABTestController : MonoBehaviour
 	    if (instance == null) instance = this;
     }
 
+    private void Start()
+    {
+	    ABTestInitialize();
+    }
+
     private void OnRecieveABTestConfiguration( ABTestData testData, string result )
     {
 	    // The wait flag clears on any response. Only the level-funnel test passes its result on to

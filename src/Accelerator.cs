@@ -9,4 +9,21 @@ public class Accelerator : MonoBehaviour
 {
 	public float ForwardSpeed = 10f;
 	
+	public void OnTriggerEnter(Collider other)
+	{
+		Coin coin = other.GetComponent<Coin>();
+		if (coin != null)
+		{
+			coin.SetAccelerator(this);
+		}
+	}
+
+	public void OnTriggerExit(Collider other)
+	{
+		Coin coin = other.GetComponent<Coin>();
+		if (coin != null)
+		{
+			coin.SetAccelerator();
+		}
+	}
 }

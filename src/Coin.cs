@@ -164,6 +164,14 @@ public class Coin : MonoBehaviour
         HandleEndSegment( other );
     }
 
+    public void OnCollisionEnter( Collision collision )
+    {
+        if( collision.gameObject.CompareTag( "Enemy" ) )
+        {
+            HitObstacle( collision.gameObject );
+        }
+    }
+
     public void HitObstacle( GameObject entity )
     {
         // Only the first hit while alive counts.

@@ -84,7 +84,7 @@ namespace CoinRush.Components
 
 		/// <summary>
 		/// Order matters: the position resets to the origin, the old layout is destroyed and its
-		/// end kept as PreviousEndSegment, then the template is rebuilt only on Begin, segments are
+		/// end kept as PreviousEndSegment, then the template is rebuilt only on New, segments are
 		/// generated, and the size is read from the new end segment.
 		/// </summary>
 		public void InitializeForRun()
@@ -99,13 +99,13 @@ namespace CoinRush.Components
 		}
 
 		/// <summary>
-		/// Only a Begin start picks a new colour scheme and template; revive and continue starts
+		/// Only a New start picks a new colour scheme and template; revive and retry starts
 		/// reuse the previous ones, so ColorScheme and LayoutTemplate must already be set by an
-		/// earlier Begin.
+		/// earlier New.
 		/// </summary>
 		private void HandleNewRun()
         {
-			if(StartType != RunStartType.Begin)
+			if(StartType != RunStartType.New)
             {
 				return;
             }

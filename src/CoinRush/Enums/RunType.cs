@@ -1,0 +1,8 @@
+namespace CoinRush.Enums
+{
+  public enum RunType
+  {
+    Levels,
+    Endless
+  }
+}

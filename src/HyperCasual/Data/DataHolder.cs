@@ -1,0 +1,7 @@
+namespace HyperCasual.Data
+{
+    public static class DataHolder
+    {
+        public static TuningData Data;
+    }
+}
