@@ -117,7 +117,7 @@ namespace UnityEngine
                 }
             }
 
-            LeanTween.Tick(Time.deltaTime);
+            Guard(null, () => LeanTween.Tick(Time.deltaTime));
             Run("LateUpdate");
 
             foreach (var entry in destroyQueue.ToArray())

@@ -21,8 +21,7 @@ namespace UnityEngine
         public static Vector2 zero => new Vector2(0f, 0f);
         public static Vector2 one => new Vector2(1f, 1f);
 
-        public float sqrMagnitude => x * x + y * y;
-        public float magnitude => (float)Math.Sqrt(sqrMagnitude);
+        public float magnitude => (float)Math.Sqrt(x * x + y * y);
 
         public static Vector2 operator +(Vector2 a, Vector2 b) => new Vector2(a.x + b.x, a.y + b.y);
         public static Vector2 operator -(Vector2 a, Vector2 b) => new Vector2(a.x - b.x, a.y - b.y);
@@ -30,7 +29,12 @@ namespace UnityEngine
         public static Vector2 operator *(Vector2 a, float d) => new Vector2(a.x * d, a.y * d);
         public static Vector2 operator *(float d, Vector2 a) => new Vector2(a.x * d, a.y * d);
         public static Vector2 operator /(Vector2 a, float d) => new Vector2(a.x / d, a.y / d);
-        public static bool operator ==(Vector2 a, Vector2 b) => (a - b).sqrMagnitude < kEpsilon * kEpsilon;
+
+        public static bool operator ==(Vector2 a, Vector2 b)
+        {
+            float dx = a.x - b.x, dy = a.y - b.y;
+            return dx * dx + dy * dy < kEpsilon * kEpsilon;
+        }
         public static bool operator !=(Vector2 a, Vector2 b) => !(a == b);
 
         public static implicit operator Vector2(Vector3 v) => new Vector2(v.x, v.y);
@@ -38,7 +42,7 @@ namespace UnityEngine
 
         public override string ToString()
         {
-            return string.Format(CultureInfo.InvariantCulture, "({0:F2}, {1:F2})", x, y);
+            return "(" + Mathf.Format(x, "F2") + ", " + Mathf.Format(y, "F2") + ")";
         }
     }
 
@@ -159,7 +163,7 @@ namespace UnityEngine
 
         public override string ToString()
         {
-            return string.Format(CultureInfo.InvariantCulture, "({0:F2}, {1:F2}, {2:F2})", x, y, z);
+            return "(" + Mathf.Format(x, "F2") + ", " + Mathf.Format(y, "F2") + ", " + Mathf.Format(z, "F2") + ")";
         }
     }
 
@@ -231,23 +235,25 @@ namespace UnityEngine
         {
             get
             {
-                // Rotation matrix entries m[row, column] of Ry * Rx * Rz.
+                // Entries m[row, column] of the rotation matrix Ry * Rx * Rz.
                 double qx = x, qy = y, qz = z, qw = w;
-                double m02 = 2 * (qx * qz + qw * qy);
-                double m22 = 1 - 2 * (qx * qx + qy * qy);
+                double m00 = 1 - 2 * (qy * qy + qz * qz), m01 = 2 * (qx * qy - qw * qz), m02 = 2 * (qx * qz + qw * qy);
                 double m12 = 2 * (qy * qz - qw * qx);
+                double m20 = 2 * (qx * qz - qw * qy), m21 = 2 * (qy * qz + qw * qx), m22 = 1 - 2 * (qx * qx + qy * qy);
                 double cosPitch = Math.Sqrt(m02 * m02 + m22 * m22);
                 double pitch = Math.Atan2(-m12, cosPitch);
                 double yaw, roll;
-                if (cosPitch > 1e-5)
+                if (cosPitch > 1e-6)
                 {
+                    // Roll from the first row of Ry(-yaw) * m, which stays exact near pitch +-90 where yaw is noisy.
                     yaw = Math.Atan2(m02, m22);
-                    roll = Math.Atan2(2 * (qx * qy + qw * qz), 1 - 2 * (qx * qx + qz * qz));
+                    double cy = Math.Cos(yaw), sy = Math.Sin(yaw);
+                    roll = Math.Atan2(sy * m21 - cy * m01, cy * m00 - sy * m20);
                 }
                 else
                 {
                     // Pitch at +-90 degrees: yaw and roll turn about the same axis, so all of it goes to yaw.
-                    yaw = Math.Atan2(-2 * (qx * qz - qw * qy), 1 - 2 * (qy * qy + qz * qz));
+                    yaw = Math.Atan2(-m20, m00);
                     roll = 0;
                 }
                 return new Vector3(Positive(pitch), Positive(yaw), Positive(roll));
@@ -258,7 +264,7 @@ namespace UnityEngine
             }
         }
 
-        // Radians to degrees in [0, 360); rounding noise just under 360 reads as 0.
+        // Radians to degrees in [0, 360); rounding noise just under 360 (and -0) reads as 0.
         private static float Positive(double radians)
         {
             double degrees = radians * (180.0 / Math.PI) % 360.0;
@@ -267,7 +273,7 @@ namespace UnityEngine
                 degrees += 360.0;
             }
             float result = (float)degrees;
-            return result > 360f - 1e-3f ? 0f : result;
+            return result > 360f - 1e-3f || result == 0f ? 0f : result;
         }
     }
 
@@ -310,7 +316,7 @@ namespace UnityEngine
 
         public override string ToString()
         {
-            return string.Format(CultureInfo.InvariantCulture, "RGBA({0:F3}, {1:F3}, {2:F3}, {3:F3})", r, g, b, a);
+            return "RGBA(" + Mathf.Format(r, "F3") + ", " + Mathf.Format(g, "F3") + ", " + Mathf.Format(b, "F3") + ", " + Mathf.Format(a, "F3") + ")";
         }
     }
 
@@ -357,6 +363,13 @@ namespace UnityEngine
         public static int RoundToInt(float f) => (int)Math.Round(f);
         public static int FloorToInt(float f) => (int)Math.Floor(f);
         public static float Repeat(float t, float length) => Clamp(t - (float)Math.Floor(t / length) * length, 0f, length);
+
+        // As the engine's runtime prints: invariant culture, and no sign on a value that rounds to zero.
+        internal static string Format(float f, string format)
+        {
+            string text = f.ToString(format, CultureInfo.InvariantCulture);
+            return text.StartsWith("-") && text.Trim('-', '0', '.').Length == 0 ? text.Substring(1) : text;
+        }
     }
 
     public static class Random

@@ -195,9 +195,11 @@ namespace UnityEngine
             return components.Where(c => !c.destroyed).OfType<T>().ToArray();
         }
 
+        /// <summary>The object's own components count whatever its state, as in the engine.</summary>
         public T GetComponentInChildren<T>(bool includeInactive = false)
         {
-            return GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
+            var own = GetComponent<T>();
+            return own != null ? own : GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
         }
 
         public T[] GetComponentsInChildren<T>(bool includeInactive = false)

@@ -1,5 +1,5 @@
 // Stand-in for the game engine's physics, plain: axis-aligned boxes (rotation ignored), bodies of mass 1 moved
-// by gravity, drag and velocity and pushed out of solid boxes along the axis of least overlap; contact and
+// by gravity, drag and velocity and pushed out of solid boxes by the shortest way back; contact and
 // trigger messages on start and end of a touch. Written from the game's calls.
 using System;
 using System.Collections.Generic;
@@ -101,7 +101,7 @@ namespace UnityEngine
 
     public static class Physics
     {
-        private const float Touch = 1e-3f;
+        private const float Touch = 1e-4f;
         private static readonly HashSet<(Collider, Collider)> contacts = new HashSet<(Collider, Collider)>();
         private static readonly HashSet<(Collider, Collider)> triggers = new HashSet<(Collider, Collider)>();
 
@@ -154,7 +154,8 @@ namespace UnityEngine
                 v += gravity * dt;
             }
             v *= Mathf.Clamp01(1f - body.drag * dt);
-            body.transform.position += v * dt;
+            var step = v * dt;
+            body.transform.position += step;
             var solids = own.Where(c => !c.isTrigger).ToList();
             for (int pass = 0; pass < 2; pass++)
             {
@@ -175,10 +176,30 @@ namespace UnityEngine
                         {
                             continue;
                         }
+                        // The way out is the shortest push along an axis on which the boxes were apart before
+                        // the step, back to the side the body came from (any axis when none was), so a fast or
+                        // thin body is not pushed through.
+                        int axis = -1;
+                        float distance = 0f;
+                        bool apart = false;
+                        for (int candidate = 0; candidate < 3; candidate++)
+                        {
+                            float back = aMax[candidate] - bMin[candidate];
+                            float forth = bMax[candidate] - aMin[candidate];
+                            bool fromBelow = aMax[candidate] - step[candidate] <= bMin[candidate] + Touch;
+                            bool fromAbove = aMin[candidate] - step[candidate] >= bMax[candidate] - Touch;
+                            bool wasApart = fromBelow || fromAbove;
+                            float d = fromBelow ? -back : fromAbove ? forth : (back < forth ? -back : forth);
+                            if (axis < 0 || (wasApart && !apart) || (wasApart == apart && Mathf.Abs(d) < Mathf.Abs(distance)))
+                            {
+                                axis = candidate;
+                                distance = d;
+                                apart = wasApart;
+                            }
+                        }
+                        float side = Mathf.Sign(distance);
                         var push = Vector3.zero;
-                        int axis = overlap.x < overlap.y ? (overlap.x < overlap.z ? 0 : 2) : (overlap.y < overlap.z ? 1 : 2);
-                        float side = Mathf.Sign((aMin[axis] + aMax[axis]) - (bMin[axis] + bMax[axis]));
-                        push[axis] = overlap[axis] * side;
+                        push[axis] = distance;
                         body.transform.position += push;
                         if (v[axis] * side < 0)
                         {
@@ -202,18 +223,18 @@ namespace UnityEngine
 
         private static void Notify(HashSet<(Collider, Collider)> before, HashSet<(Collider, Collider)> now, bool trigger)
         {
-            foreach (var pair in now)
-            {
-                if (!before.Contains(pair))
-                {
-                    Send(pair, trigger, "Enter");
-                }
-            }
             foreach (var pair in before)
             {
                 if (!now.Contains(pair) && pair.Item1.Live && pair.Item2.Live)
                 {
                     Send(pair, trigger, "Exit");
+                }
+            }
+            foreach (var pair in now)
+            {
+                if (!before.Contains(pair))
+                {
+                    Send(pair, trigger, "Enter");
                 }
             }
             before.Clear();
