@@ -24,10 +24,8 @@ namespace UnityEngine
 
     public class Rigidbody : Component
     {
-        public float mass = 1f;
         public float drag;
         public bool useGravity = true;
-        public bool isKinematic;
         public RigidbodyConstraints constraints;
 
         public Vector3 velocity { get; set; }
@@ -35,7 +33,7 @@ namespace UnityEngine
 
         public void AddForce(Vector3 force)
         {
-            velocity += force / mass * Time.fixedDeltaTime;
+            velocity += force * Time.fixedDeltaTime;
         }
     }
 
@@ -126,10 +124,7 @@ namespace UnityEngine
                     continue;
                 }
                 var own = live.Where(c => c.attachedRigidbody == body).ToList();
-                if (!body.isKinematic)
-                {
-                    Move(body, own, live, dt);
-                }
+                Move(body, own, live, dt);
                 foreach (var mine in own)
                 {
                     foreach (var other in live)

@@ -11,9 +11,7 @@ namespace UnityEngine
     public enum KeyCode
     {
         None = 0,
-        Escape = 27,
-        Space = 32,
-        Return = 13
+        Escape = 27
     }
 
     public static class Input
@@ -24,14 +22,12 @@ namespace UnityEngine
         internal static bool pendingHeld;
         private static bool held;
         private static bool pressed;
-        private static bool released;
 
         public static Vector3 mousePosition { get; private set; }
 
         public static bool GetKeyDown(KeyCode key) => keysDown.Contains(key);
         public static bool GetMouseButtonDown(int button) => button == 0 && pressed;
         public static bool GetMouseButton(int button) => button == 0 && held;
-        public static bool GetMouseButtonUp(int button) => button == 0 && released;
 
         /// <summary>Takes the state the start set since the last frame; true on a press.</summary>
         internal static bool BeginFrame()
@@ -40,7 +36,6 @@ namespace UnityEngine
             keysDown.UnionWith(pendingKeys);
             pendingKeys.Clear();
             pressed = pendingHeld && !held;
-            released = !pendingHeld && held;
             held = pendingHeld;
             mousePosition = pendingPosition;
             return pressed;
@@ -50,7 +45,7 @@ namespace UnityEngine
         {
             pendingKeys.Clear();
             keysDown.Clear();
-            pendingHeld = held = pressed = released = false;
+            pendingHeld = held = pressed = false;
             pendingPosition = mousePosition = Vector3.zero;
         }
     }
@@ -117,7 +112,6 @@ namespace UnityEngine
         }
 
         public static void SetString(string key, string value) => values[key] = value ?? "";
-        public static bool HasKey(string key) => values.ContainsKey(key);
         public static void DeleteAll() => values.Clear();
 
         public static void Save()

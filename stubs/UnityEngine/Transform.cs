@@ -20,16 +20,12 @@ namespace UnityEngine
             set { SetParent(value, true); }
         }
 
-        public int childCount => children.Count;
-
-        public Transform GetChild(int index) => children[index];
+        public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
 
         public Transform Find(string childName)
         {
             return children.Find(c => c.name == childName);
         }
-
-        public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
 
         public Vector3 position
         {
