@@ -1,5 +1,5 @@
 // Stands in for the game maker's ad/billing/analytics SDK: the wrapper the game talks to. Ads close
-// at once when shown, the store has nothing paid and nothing to restore, the rating prompt only prints.
+// after a frame on screen, the store has nothing paid and nothing to restore, the rating prompt only prints.
 using System;
 using UnityEngine;
 using TabTale.Plugins.PSDK;
@@ -41,10 +41,10 @@ namespace HyperCasual.PsdkSupport
         {
             if (DebugDisableAds)
             {
-                return new AdResult(false);
+                return new AdResult(false, this);
             }
             Debug.Log($"PSDKWrapper::ShowInterstitial::{location}");
-            return new AdResult(true);
+            return new AdResult(true, this);
         }
 
         public bool IsRVReady()
@@ -56,10 +56,10 @@ namespace HyperCasual.PsdkSupport
         {
             if (!IsRVReady())
             {
-                return new AdResult(false);
+                return new AdResult(false, this);
             }
             Debug.Log("PSDKWrapper::ShowRV");
-            return new AdResult(true);
+            return new AdResult(true, this);
         }
 
         public bool HandleBackButton()
