@@ -17,13 +17,7 @@ public class ABTestServiceTests
 
     public ABTestServiceTests()
     {
-        Engine.ClearScene();
-        PlayerPrefs.FilePath = null;
-        PlayerPrefs.DeleteAll();
-        UnityEngine.Random.InitState(7);
-        LogDNA.Sent.Clear();
-        AnalyticsService.Clear();
-        AbTestService.testData = null;
+        SceneTest.FreshStart();
         data = ScriptableObject.CreateInstance<ABTestData>();
         data.name = "FunnelTest";
         data.test_key = "FunnelTest";

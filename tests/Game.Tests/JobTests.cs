@@ -485,6 +485,8 @@ public class JobTests : SceneTest, IDisposable
         Assert.False(S.NoInternetHUD.Popup.activeInHierarchy);
         Assert.False(Ui.ArePopupsOpen());
         Assert.False(Ui.QuitHud.activeInHierarchy);
+        Back();
+        Assert.True(Ui.QuitHud.activeInHierarchy);
         Assert.Empty(Engine.Errors);
     }
 

@@ -19,6 +19,14 @@ public abstract class SceneTest
 
     protected SceneTest()
     {
+        FreshStart();
+        S = ExampleScene.Build();
+        Runner.Use(S);
+    }
+
+    /// <summary>A fresh scene and a first launch: nothing saved, the game's and the SDK's statics reset.</summary>
+    public static void FreshStart()
+    {
         Engine.ClearScene();
         PlayerPrefs.FilePath = null;
         PlayerPrefs.DeleteAll();
@@ -31,8 +39,6 @@ public abstract class SceneTest
         AbTestService.testData = null;
         InputListener.mouseDown = false;
         typeof(ColorSchemeSelection).GetProperty("Scheme").SetValue(null, null);
-        S = ExampleScene.Build();
-        Runner.Use(S);
     }
 
     protected LevelInterfaceManager Ui => S.Interface;

@@ -38,22 +38,6 @@ public class ScreenStackTests : SceneTest
     }
 
     [Fact]
-    public void BackClosesTheNoInternetPopupBeforeTouchingTheStack()
-    {
-        Runner.Wait(0.5f);
-        Ui.ShowNoInternetConnectionMessage();
-        Assert.True(S.NoInternetHUD.Popup.activeSelf);
-        Assert.True(Ui.ArePopupsOpen());
-
-        Runner.Execute("back");
-        Assert.False(S.NoInternetHUD.Popup.activeSelf);
-        Assert.False(Ui.ArePopupsOpen());
-        Assert.False(Ui.QuitHud.activeSelf);
-        Runner.Execute("back");
-        Assert.True(Ui.QuitHud.activeSelf);
-    }
-
-    [Fact]
     public void BackOnTheFailedScreenRetries()
     {
         PSDKWrapper.DebugDisableAds = true;
