@@ -97,7 +97,7 @@ namespace UnityEngine
                 {
                     if (b is IPointerDownHandler handler && b.started && b.isActiveAndEnabled)
                     {
-                        Guard(b, () => handler.OnPointerDown(data));
+                        Guard(() => handler.OnPointerDown(data));
                     }
                 }
             }
@@ -117,7 +117,7 @@ namespace UnityEngine
                 }
             }
 
-            Guard(null, () => LeanTween.Tick(Time.deltaTime));
+            Guard(() => LeanTween.Tick(Time.deltaTime));
             Run("LateUpdate");
 
             foreach (var entry in destroyQueue.ToArray())
@@ -189,11 +189,11 @@ namespace UnityEngine
             var method = FindMethod(target.GetType(), message, args.Length);
             if (method != null)
             {
-                Guard(target, () => method.Invoke(target, args));
+                Guard(() => method.Invoke(target, args));
             }
         }
 
-        internal static void Guard(Object context, Action action)
+        internal static void Guard(Action action)
         {
             try
             {
@@ -483,7 +483,7 @@ namespace UnityEngine
         private T Guarded<T>(Func<T> action, T onError)
         {
             T result = onError;
-            Engine.Guard(owner, () => result = action());
+            Engine.Guard(() => result = action());
             return result;
         }
     }

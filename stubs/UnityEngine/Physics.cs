@@ -115,6 +115,7 @@ namespace UnityEngine
         internal static void Step(float dt)
         {
             var live = Engine.colliders.Where(c => c.Live).ToList();
+            var bodyOf = live.ToDictionary(c => c, c => c.attachedRigidbody);
             var nowContacts = new HashSet<(Collider, Collider)>();
             var nowTriggers = new HashSet<(Collider, Collider)>();
             foreach (var body in Engine.bodies.ToArray())
@@ -123,13 +124,14 @@ namespace UnityEngine
                 {
                     continue;
                 }
-                var own = live.Where(c => c.attachedRigidbody == body).ToList();
-                Move(body, own, live, dt);
+                var own = live.Where(c => bodyOf[c] == body).ToList();
+                var others = live.Where(c => bodyOf[c] != body).ToList();
+                Move(body, own, others, dt);
                 foreach (var mine in own)
                 {
-                    foreach (var other in live)
+                    foreach (var other in others)
                     {
-                        if (other.attachedRigidbody == body || !Touching(mine, other))
+                        if (!Touching(mine, other))
                         {
                             continue;
                         }
@@ -141,7 +143,7 @@ namespace UnityEngine
             Notify(triggers, nowTriggers, true);
         }
 
-        private static void Move(Rigidbody body, List<Collider> own, List<Collider> live, float dt)
+        private static void Move(Rigidbody body, List<Collider> own, List<Collider> others, float dt)
         {
             var v = body.velocity;
             if (body.useGravity)
@@ -154,9 +156,9 @@ namespace UnityEngine
             var solids = own.Where(c => !c.isTrigger).ToList();
             for (int pass = 0; pass < 2; pass++)
             {
-                foreach (var other in live)
+                foreach (var other in others)
                 {
-                    if (other.isTrigger || other.attachedRigidbody == body)
+                    if (other.isTrigger)
                     {
                         continue;
                     }

@@ -11,24 +11,24 @@ namespace CoinRush.Logging
   {
     public static void MissionStarted(string missionName)
     {
-      var data = new Dictionary<string, object>();
-      data["level"] = GamePrefs.GetCurrentLevel();
+      var data = LevelData();
       data["missionName"] = missionName;
       LogDNA.Send("MissionStarted", data);
     }
 
     public static void MissionFailed()
     {
-      var data = new Dictionary<string, object>();
-      data["level"] = GamePrefs.GetCurrentLevel();
-      LogDNA.Send("MissionFailed", data);
+      LogDNA.Send("MissionFailed", LevelData());
     }
 
     public static void MissionCompleted()
     {
-      var data = new Dictionary<string, object>();
-      data["level"] = GamePrefs.GetCurrentLevel();
-      LogDNA.Send("MissionCompleted", data);
+      LogDNA.Send("MissionCompleted", LevelData());
+    }
+
+    private static Dictionary<string, object> LevelData()
+    {
+      return new Dictionary<string, object> { ["level"] = GamePrefs.GetCurrentLevel() };
     }
   }
 }
