@@ -6,6 +6,7 @@ using Cinemachine;
 using CoinRush.Components;
 using CoinRush.Components.ABTest;
 using CoinRush.Data;
+using CoinRush.Enums;
 using HyperCasual;
 using HyperCasual.PsdkSupport;
 using HyperCasual.RateUs;
@@ -306,11 +307,12 @@ public class JobTests : SceneTest, IDisposable
         Runner.Wait(0.5f);
         Assert.Equal(z, S.Coin.transform.position.z);
         Runner.Click("Settings");
-        Assert.True(Ui.SettingsMenu.activeInHierarchy);
+        Assert.True(Ui.SettingsMenu.activeInHierarchy && !Ui.PauseHud.activeInHierarchy);
         Runner.Click("Close");
         Assert.True(Ui.PauseHud.activeInHierarchy);
         Runner.Click("Resume");
         Assert.True(Ui.LevelHud.activeInHierarchy && !Ui.PauseHud.activeInHierarchy && Time.timeScale == 1f);
+        Assert.Equal(new[] { Ui.LevelHud }, Ui.activeScreens);
         Back();
         Assert.True(Ui.PauseHud.activeInHierarchy && Time.timeScale == 0f);
         Runner.Click("Resume");
@@ -333,11 +335,13 @@ public class JobTests : SceneTest, IDisposable
         Assert.True(Ui.QuitHud.activeInHierarchy);
         Back();
         Assert.True(Ui.QuitHud.activeInHierarchy);
+        Assert.Equal(new[] { Ui.QuitHud }, Ui.activeScreens);
         Runner.Click("No");
         StartRun();
         Assert.True(WaitFor(() => Ui.RateUsHud.activeInHierarchy, 30f));
         Back();
         Assert.True(Ui.LevelCompletedMenu.activeInHierarchy && !Ui.RateUsHud.activeInHierarchy);
+        Assert.Same(Ui.LevelCompletedMenu, Ui.activeScreens.Last());
         Back();
         Runner.Wait(0.5f);
         Assert.False(Ui.LevelCompletedMenu.activeInHierarchy);
@@ -350,6 +354,8 @@ public class JobTests : SceneTest, IDisposable
         Back();
         Assert.True(WaitFor(() => Ui.StartRunMenu.activeInHierarchy, 1f));
         Assert.False(Ui.LevelFailedMenu.activeInHierarchy);
+        Assert.Equal(RunStartType.Retry, S.RunManager.StartType);
+        Assert.Equal(5, S.Funnel.CurrentLevel);
         Assert.Empty(Engine.Errors);
     }
 
