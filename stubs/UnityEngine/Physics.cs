@@ -1,6 +1,8 @@
 // Stand-in for the game engine's physics, plain: axis-aligned boxes (rotation ignored), bodies of mass 1 moved
 // by gravity, drag and velocity and pushed out of solid boxes by the shortest way back; contact and
-// trigger messages on start and end of a touch. Written from the game's calls.
+// trigger messages on start and end of a touch. A body standing on a solid box loses horizontal speed to
+// friction each step (default material: dynamic friction 0.6 x |gravity| x dt, down to zero). Written from the
+// game's calls.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -100,6 +102,7 @@ namespace UnityEngine
     public static class Physics
     {
         private const float Touch = 1e-4f;
+        private const float DynamicFriction = 0.6f;
         private static readonly HashSet<(Collider, Collider)> contacts = new HashSet<(Collider, Collider)>();
         private static readonly HashSet<(Collider, Collider)> triggers = new HashSet<(Collider, Collider)>();
 
@@ -154,6 +157,7 @@ namespace UnityEngine
             var step = v * dt;
             body.transform.position += step;
             var solids = own.Where(c => !c.isTrigger).ToList();
+            bool standing = false;
             for (int pass = 0; pass < 2; pass++)
             {
                 foreach (var other in others)
@@ -202,8 +206,15 @@ namespace UnityEngine
                         {
                             v[axis] = 0;
                         }
+                        standing |= axis == 1 && side > 0;
                     }
                 }
+            }
+            var flat = new Vector3(v.x, 0f, v.z);
+            if (standing && flat.magnitude > 0f)
+            {
+                flat *= Mathf.Max(0f, flat.magnitude - DynamicFriction * Mathf.Abs(gravity.y) * dt) / flat.magnitude;
+                v = new Vector3(flat.x, v.y, flat.z);
             }
             body.velocity = v;
         }

@@ -523,12 +523,12 @@ public class JobTests : SceneTest, IDisposable
         StartRun();
         var pad = S.Layout.Layout[1].GetComponentInChildren<Accelerator>().transform.position.z;
         Assert.True(WaitFor(() => S.Coin.transform.position.z > pad, 3f));
-        Assert.Equal(16f, S.Coin.Body.velocity.z, 1);
+        Assert.Equal(15.9f, S.Coin.Body.velocity.z, 1);
         Assert.True(WaitFor(() => S.Coin.transform.position.z > pad + 3.5f, 1f));
         Runner.Step();
-        Assert.InRange(S.Coin.Body.velocity.z, 10.5f, 15.9f);
+        Assert.InRange(S.Coin.Body.velocity.z, 10.5f, 15.8f);
         Runner.Wait(1f);
-        Assert.Equal(10f, S.Coin.Body.velocity.z, 1);
+        Assert.Equal(9.9f, S.Coin.Body.velocity.z, 1);
         Assert.Empty(Engine.Errors);
     }
 
