@@ -210,11 +210,12 @@ namespace UnityEngine
                     }
                 }
             }
-            var flat = new Vector3(v.x, 0f, v.z);
-            if (standing && flat.magnitude > 0f)
+            float speed = new Vector3(v.x, 0f, v.z).magnitude;
+            if (standing && speed > 0f)
             {
-                flat *= Mathf.Max(0f, flat.magnitude - DynamicFriction * Mathf.Abs(gravity.y) * dt) / flat.magnitude;
-                v = new Vector3(flat.x, v.y, flat.z);
+                float slowed = Mathf.Max(0f, speed - DynamicFriction * Mathf.Abs(gravity.y) * dt) / speed;
+                v.x *= slowed;
+                v.z *= slowed;
             }
             body.velocity = v;
         }
