@@ -106,9 +106,9 @@ namespace HyperCasual
                 yield return new WaitForSecondsRealtime(0.2f);
             }
 
-            // HandleNoResponse runs if no attempt was accepted, or if the state already left
-            // Pending.
-            if (response_incoming == true && testData.State == "Pending")
+            // HandleNoResponse runs only if no attempt was accepted and no response has already
+            // moved the state out of Pending.
+            if (response_incoming == true || testData.State != "Pending")
             {
                 Log("Waiting For Response");
             }

@@ -144,6 +144,9 @@ namespace UnityEngine
         public static RuntimePlatform platform { get; set; } = RuntimePlatform.LinuxPlayer;
         public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
 
+        /// <summary>There is no editor here: the game is always playing.</summary>
+        public static bool isPlaying => true;
+
         public static void OpenURL(string url)
         {
             Console.WriteLine("Application::OpenURL::" + url);

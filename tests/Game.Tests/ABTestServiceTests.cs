@@ -37,6 +37,13 @@ public class ABTestServiceTests
         AnalyticsService.SetCampaign(AbTestService.decisionPoint, new Dictionary<string, object> { { key, value } });
     }
 
+    /// <summary>An engagement response from the analytics server, delivered now.</summary>
+    private static void Respond(Dictionary<string, object> response)
+    {
+        typeof(PsdkEventSystem).GetMethod("RaiseRequestEngagementComplete", BindingFlags.Instance | BindingFlags.NonPublic)
+            .Invoke(PsdkSingleton<PsdkEventSystem>.Instance, new object[] { AbTestService.decisionPoint, response });
+    }
+
     [Theory]
     [InlineData("empty response")]
     [InlineData("no parameters")]
@@ -56,8 +63,7 @@ public class ABTestServiceTests
         if (response == "no parameters")
         {
             Runner.Step();
-            typeof(PsdkEventSystem).GetMethod("RaiseRequestEngagementComplete", BindingFlags.Instance | BindingFlags.NonPublic)
-                .Invoke(PsdkSingleton<PsdkEventSystem>.Instance, new object[] { AbTestService.decisionPoint, new Dictionary<string, object> { { "gldVersion", GroupB } } });
+            Respond(new Dictionary<string, object> { { "gldVersion", GroupB } });
         }
         Runner.Wait(1.5f);
         Assert.Equal(AbTestService.ControlGroup, data.Group);
@@ -104,6 +110,22 @@ public class ABTestServiceTests
         Launch();
         Assert.Equal("Excluded", data.State);
         Assert.Equal(1, RemoveUsersSent);
+    }
+
+    [Fact]
+    public void AResponseArrivingBeforeTheRequestsEndIsNotOverridden()
+    {
+        var groups = new List<string>();
+        System.Action<ABTestData, string> listener = (d, group) => groups.Add(group);
+        AbTestService.OnRecievedConfiguration += listener;
+        Application.internetReachability = NetworkReachability.NotReachable;
+        AbTestService.Initialize(AbTestService.PSDK, data);
+        Runner.Step();
+        Respond(new Dictionary<string, object> { { "parameters", new Dictionary<string, object> { { "gldVersion", GroupB } } } });
+        Runner.Wait(1.5f);
+        AbTestService.OnRecievedConfiguration -= listener;
+        Assert.Equal(new[] { GroupB }, groups);
+        Assert.Equal("Included", data.State);
     }
 
     [Theory]

@@ -265,8 +265,10 @@ public class JobTests : SceneTest, IDisposable
         var reached = S.RunManager.GetLastActiveSegment();
         var size = S.Layout.LevelSize;
         Runner.Click("Revive");
+        Back();
         Assert.Contains("PSDKWrapper::ShowRV", Log);
         Runner.Wait(0.5f);
+        Assert.DoesNotContain("ShowInterstitial::Fail", Log);
         Assert.True(Ui.StartRunMenu.activeInHierarchy);
         Assert.Equal("Revive", S.Layout.Layout[0].name);
         Assert.Equal(reached, S.Layout.Layout.Append(S.Layout.EndSegment.gameObject).ElementAt(1).name);
@@ -412,6 +414,8 @@ public class JobTests : SceneTest, IDisposable
         Assert.Equal("Included", S.ABTestData.State);
         Assert.Equal(LevelOptimizationConfig.AbTest.active, S.ABTestData.Group);
         Assert.Equal("LevelsDefault", S.Funnel.LevelList.name);
+        new GameObject("LevelOptimizationConfig").AddComponent<LevelOptimizationConfig>();
+        Assert.Same(S.LevelConfig.LevelsListOptimized, LevelOptimizationConfig.instance.LevelsList);
         var next = Relaunch();
         Runner.Wait(0.5f);
         Assert.Equal("LevelsOptimized", next.Funnel.LevelList.name);

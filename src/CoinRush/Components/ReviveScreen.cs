@@ -108,10 +108,12 @@ namespace CoinRush.Components{
         }
 
         /// <summary>
-        /// Back skips Retry's four-second wait and ends the run at once.
+        /// Back skips Retry's four-second wait and ends the run at once, unless the run already
+        /// ended, Retry was clicked or the revive ad started.
         /// </summary>
         public void BackClicked()
         {
+            if (timeout || retryClicked || reviveClicked) return;
             retryClicked = true;
             Timeout();
         }

@@ -14,6 +14,8 @@ namespace CoinRush.Components
 
         public void Reset()
         {
+            // The editor also sends Reset when the component is added, before anything is cached.
+            if (!Application.isPlaying) return;
             Debug.LogFormat("TransformReset::Resetting::{0}", name);
 
             // Position and rotation are restored in world space and scale in local space, matching

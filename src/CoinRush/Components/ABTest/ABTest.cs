@@ -3,8 +3,8 @@ using System;
 namespace CoinRush.Components.ABTest
 {
     /// <summary>
-    /// The first instance survives scene loads. Every Awake, including one on a later copy, resets
-    /// the surviving instance to the default list.
+    /// The first instance survives scene loads. Every Awake sets its own copy to the default list,
+    /// so a later copy leaves the surviving instance's list and flag as they are.
     /// </summary>
     public class LevelOptimizationConfig : UnityEngine.MonoBehaviour
     {
@@ -32,7 +32,7 @@ namespace CoinRush.Components.ABTest
                 UnityEngine.Object.DontDestroyOnLoad(gameObject);
             }
             //set regular level list avoiding null exception when ABTest will be null
-            instance.LevelsList = instance.LevelsListDefault;
+            LevelsList = LevelsListDefault;
         }
 
         /// <summary>
