@@ -17,6 +17,11 @@ namespace CoinRush.Components
             GameStateManager.ResetEvent += GameStateManager_ResetEvent;
         }
 
+        private void OnDestroy()
+        {
+            GameStateManager.ResetEvent -= GameStateManager_ResetEvent;
+        }
+
         public void Start()
         {
             //Handle input control!

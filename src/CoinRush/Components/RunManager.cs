@@ -256,9 +256,8 @@ namespace CoinRush.Components {
 			this.ConnectJoystickOnNewRun();
 			this.Raise(this.RunStarting);
 
-			// This subscribes again on every run without unsubscribing, so after n runs each
-			// segment entry calls the handler n times. The handler only assigns fields, so the
-			// repeats have no extra effect.
+			// Removed first, so every run leaves a single subscription.
+			Coin.Instance.EnteringSegment -= this.HandleEnteringSegment;
 			Coin.Instance.EnteringSegment += this.HandleEnteringSegment;
 			SendDeltaEvent.MissionStarted(string.Empty);
 		}
