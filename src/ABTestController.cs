@@ -26,7 +26,7 @@ public class ABTestController : MonoBehaviour
 	    // The wait flag clears on any response. Only the level-funnel test passes its result on to
 	    // LevelOptimizationConfig.
 	    waitingForABTest = false; 
-	    if( null != testData && testData.test_key == "Update1_LevelFunnelOptimization" )
+	    if( null != testData && testData.test_key == LevelOptimizationConfig.AbTest.testKey )
 	    {
 		    LevelOptimizationConfig.instance.HandleResponse( result );
 	    }

@@ -91,7 +91,7 @@ namespace CoinRush.Components
 		{
 			Debug.Log("LevelLayoutManager::Initializing For Run");
 
-			_next_position = new Vector3(0, 0, 0);
+			_next_position = Vector3.zero;
 			DestroyPreviousLayout();
 			HandleNewRun();
             GenerateSegments();
