@@ -17,11 +17,11 @@ namespace CoinRush.Components
 		/// Reads RunManager.Instance, so it must not be enabled before RunManager's Awake has run.
 		/// </summary>
 		public void OnEnable() {
-			base.GetComponentInChildren<Text>().text = this.Run.GetComponent<LevelCamaraManager>().GetActiveTarget().name;
+			GetComponentInChildren<Text>().text = this.Run.GetComponent<LevelCamaraManager>().GetActiveTarget().name;
 		}
 		
 		public void Awake () {
-			base.GetComponent<Button>().onClick.AddListener(this.HandleClick);
+			GetComponent<Button>().onClick.AddListener(this.HandleClick);
 		}
 
 		#endregion
@@ -30,7 +30,7 @@ namespace CoinRush.Components
 
 		private void HandleClick() {
 			this.Run.GetComponent<LevelCamaraManager>().ChangeCamera();
-			base.GetComponentInChildren<Text>().text = this.Run.GetComponent<LevelCamaraManager>().GetActiveTarget().name;
+			GetComponentInChildren<Text>().text = this.Run.GetComponent<LevelCamaraManager>().GetActiveTarget().name;
 		}
 
 		#endregion
