@@ -233,8 +233,7 @@ public class Coin : MonoBehaviour
             return;
         }
 
-        string segmentName = segment.name;
-        Debug.LogFormat("Coin::Leaving Segment::{0}", segmentName);
+        Debug.LogFormat("Coin::Leaving Segment::{0}", segment.name);
         // The trigger is disabled so passing it again cannot raise the segment event twice.
         other.enabled = false;
         this.Raise( LeavingSegment,  new ValueArgs< Segment >( segment ) );
@@ -253,8 +252,7 @@ public class Coin : MonoBehaviour
         {
             return;
         }
-        string segmentName = segment.name;
-        Debug.LogFormat("Coin::Entering Segment::{0}", segmentName);
+        Debug.LogFormat("Coin::Entering Segment::{0}", segment.name);
         other.enabled = false;
         this.Raise( EnteringSegment,  new ValueArgs< Segment >( segment ) );
     }

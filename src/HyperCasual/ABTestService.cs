@@ -174,8 +174,7 @@ namespace HyperCasual
 
             SetState(group_name == ControlGroup ? "Excluded" : "Included");
 
-            var load_name = LoadSavedGroup(testData);
-            OnRecievedConfiguration(testData, load_name);
+            OnRecievedConfiguration(testData, LoadSavedGroup(testData));
         }
 
         #region Logging

@@ -231,8 +231,7 @@ namespace CoinRush.Components
 
             while (time_left > 0f)
             {
-                var y_velocity = Coin.Instance.Body.velocity.y;
-                velocity.y = y_velocity;
+                velocity.y = Coin.Instance.Body.velocity.y;
                 Coin.Instance.Body.velocity = velocity;
                 
                 time_left -= Time.deltaTime;

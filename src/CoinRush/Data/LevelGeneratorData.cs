@@ -39,8 +39,7 @@ namespace CoinRush.Data
       while (sequence.Count < count)
       {
         var segmentList = GetSegmentList(finalPackages, sortedPackages);
-        GameObject segment = GetRandomSegment(segmentList, 0);
-        sequence.Add(segment);
+        sequence.Add(GetRandomSegment(segmentList, 0));
       }
 
       // Kept so the next generation avoids repeating segments from this one.
